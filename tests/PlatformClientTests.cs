@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Threading;
 using Client.IssueArea.Client;
 using Client.IssueArea.Enums;
@@ -20,6 +22,9 @@ public class PlatformClientTests
 
     private static PlatformClient NewClient() => new(new LoggerConfiguration().CreateLogger(), new CachingService());
 
+    private static bool HoldsConnection(IPAddress address) => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+        .Any(c => c.RemoteEndPoint.Address.MapToIPv4().Equals(address) && c.RemoteEndPoint.Port == 80 && c.State == TcpState.Established);
+
     [Fact]
     public void GetInfoReadsFreshUnit()
     {
@@ -30,6 +35,7 @@ public class PlatformClientTests
 
         Assert.True(response.IsSuccessful);
         Assert.Equal(PlatformState.Deactivated, response.Data!.State);
+        Assert.False(HoldsConnection(address));
     }
 
     [Fact]
@@ -40,6 +46,7 @@ public class PlatformClientTests
         var client = NewClient();
 
         Assert.True(client.SetInfo(address, Param).IsSuccessful);
+        Assert.False(HoldsConnection(address));
         var response = client.GetInfo(address);
 
         Assert.True(response.IsSuccessful);

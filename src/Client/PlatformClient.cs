@@ -36,7 +36,7 @@ public class PlatformClient : IPlatformClient
                 BaseUrl = uriBuilder.Uri,
                 MaxTimeout = (int)TimeSpan.FromSeconds(2).TotalMilliseconds
             };
-            var client = new RestClient(options).UseNewtonsoftJson();
+            using var client = new RestClient(options).UseNewtonsoftJson();
 
             // Create request.
             var request = new RestRequest
@@ -68,7 +68,7 @@ public class PlatformClient : IPlatformClient
                 BaseUrl = uriBuilder.Uri,
                 MaxTimeout = (int)TimeSpan.FromSeconds(2).TotalMilliseconds
             };
-            var client = new RestClient(options).UseNewtonsoftJson();
+            using var client = new RestClient(options).UseNewtonsoftJson();
 
             // Create request.
             var request = new RestRequest
