@@ -4,7 +4,6 @@ using Client.General.Extensions;
 using Client.IssueArea.Interfaces;
 using Client.IssueArea.Models;
 using LazyCache;
-using Newtonsoft.Json;
 using RestSharp;
 using RestSharp.Serializers.NewtonsoftJson;
 using ILogger = Serilog.ILogger;
