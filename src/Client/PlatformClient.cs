@@ -46,8 +46,7 @@ public class PlatformClient : IPlatformClient
 
             // Results are cached for two seconds, so a read right after SetInfo may still return
             // the earlier state.
-            var response = client.CachedExecute<PlatformResponse>(request, _logger, _appCache, TimeSpan.FromSeconds(2));
-            return response;
+            return client.CachedExecute<PlatformResponse>(request, _logger, _appCache, TimeSpan.FromSeconds(2));
         }
         catch (Exception e)
         {
@@ -78,8 +77,7 @@ public class PlatformClient : IPlatformClient
             request.AddJsonBody(info);
 
             // A new RestClient is built per call; nothing is reused between requests.
-            var response = client.Execute(request, _logger, true);
-            return response;
+            return client.Execute(request, _logger, true);
         }
         catch (Exception e)
         {
